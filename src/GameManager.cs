@@ -38,6 +38,7 @@ public class GameManager : MonoBehaviour
     private void Start()
     {
         m_vg.LoadObjects();
+        m_visualizerUIController.OnFogChange += (float value) => m_vg.FogLevel = value;
     }
 
     private void Update()
