@@ -102,7 +102,7 @@ public class ObjectMatrix : ObjectBase
         int openingAngle = ixdeviaDataProcessor.ReadSignedSmallInteger();
         int line = ixdeviaDataProcessor.ReadSignedSmallInteger();
 
-        if (line == 0)
+        if (line <= 0)
         {
             SetPanAngle(pan);
             SetTiltAngle(tilt);
