@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static Packets;
 
 /// <summary>
 /// Loads the scene as the player builds it, with its save folder in a new temporary folder, and
@@ -104,66 +105,17 @@ public abstract class SceneTest : IDisposable
     protected static GameObject[] Created() =>
         UnityEngine.Object.FindObjectsByType<GameObject>(FindObjectsSortMode.None).Where(o => o.tag == "Ixdevia" && o.transform.parent == null).ToArray();
 
-    /// <summary>
-    /// Create (43), 91 bytes: index, model id, scale, position and rotation as the console sends
-    /// them, then colour, distance, intensity and params 1 to 8.
-    /// </summary>
-    protected static byte[] Create(uint index, byte model, int[] position = null, short[] rotation = null, int[] scale = null,
-        byte[] color = null, byte distance = 200, byte intensity = 100, params ushort[] parameters)
-    {
-        List<byte> p = new List<byte> { 43, 0, 0, 0, 0 };
-        p.AddRange(BitConverter.GetBytes(index));
-        p.Add(model);
-        foreach (int v in (scale ?? new[] { 10000, 10000, 10000 }).Concat(position ?? new int[3]))
-        {
-            p.AddRange(BitConverter.GetBytes(v));
-        }
-        foreach (short v in rotation ?? new short[3])
-        {
-            p.AddRange(BitConverter.GetBytes(v));
-        }
-        p.AddRange(color ?? new byte[] { 255, 255, 255 });
-        p.Add(distance);
-        p.Add(intensity);
-        foreach (ushort v in parameters.Concat(new ushort[8]).Take(8))
-        {
-            p.AddRange(BitConverter.GetBytes(v));
-        }
-        p.AddRange(new byte[30]);
-        return p.ToArray();
-    }
-
-    // Simple (49): index, opening angle in tenths, red, green, blue.
-    protected static byte[] Simple(ushort index, short opening, byte r, byte g, byte b) =>
-        Bytes(49, index, opening, r, g, b);
-
-    // Complex (50): index, opening, colour 1, colour 2, pan, tilt, gobo, gobo rotation, prism faces,
-    // prism rotation, wash.
-    protected static byte[] Complex(ushort index, short opening = 0, byte r = 0, byte g = 0, byte b = 0, short pan = 0, short tilt = 0,
-        ushort gobo = 0, short goboRotation = 0, byte prismFaces = 0, short prismRotation = 0, byte wash = 0) =>
-        Bytes(50, index, opening, r, g, b, (byte)0, (byte)0, (byte)0, pan, tilt, gobo, goboRotation, prismFaces, prismRotation, wash);
-
-    // Matrix (51): index, pan, tilt, dimmer, opening, line, then RGB of the line's pixels.
-    protected static byte[] Matrix(ushort index, short line, byte[] pixels, short pan = 0, short tilt = 0, byte dimmer = 255, short opening = 0) =>
-        Bytes(51, index, pan, tilt, dimmer, opening, line).Concat(pixels).ToArray();
-
-    protected static byte[] Bytes(byte op, params object[] values)
-    {
-        List<byte> p = new List<byte> { op };
-        foreach (object v in values)
-        {
-            p.AddRange(v is byte b ? new[] { b } : v is short s ? BitConverter.GetBytes(s) : BitConverter.GetBytes((ushort)v));
-        }
-        return p.ToArray();
-    }
-
-    protected static byte[] Repeat(int count, params byte[] rgb) => Enumerable.Repeat(rgb, count).SelectMany(x => x).ToArray();
-
     protected static void Near(float expected, float actual) => Assert.Equal(expected, actual, 3);
 
     protected static void Near(Vector3 expected, Vector3 actual) => Assert.Equal(expected.ToString(), actual.ToString());
 
-    protected static void Near(Color expected, Color actual) => Assert.Equal(expected.ToString(), actual.ToString());
+    // Unity's lights ignore alpha, so colours compare by red, green and blue.
+    protected static void Near(Color expected, Color actual) =>
+        Assert.Equal(new Color(expected.r, expected.g, expected.b).ToString(), new Color(actual.r, actual.g, actual.b).ToString());
+
+    // Degrees between two rotations, to a tenth.
+    protected static double Angle(Quaternion a, Quaternion b) =>
+        Math.Round(2 * Math.Acos(Math.Min(1.0, Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w))) * 180 / Math.PI, 1);
 
     protected static Transform Part(GameObject o, string path) => o.transform.Find(path);
 }

@@ -1,0 +1,72 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Packets;
+
+public class CreateTests : SceneTest
+{
+    [Fact]
+    public void EveryModelMakesItsObjectWithoutAnErrorLogged()
+    {
+        byte[][] packets = Enumerable.Range(66, 24).Select(model => Create((uint)(model - 66), (byte)model, new[] { 10000 * model, 0, 0 },
+            parameters: model == 88 ? new ushort[] { 1 } : model == 81 ? new ushort[] { 8 } : new ushort[] { 4, 2, 0, 0, 250, 200, 100, 1 })).ToArray();
+        Send(packets);
+
+        Assert.Equal("", log.ToString());
+        // 68 and 69 make one group and the ring (81) hangs on the moving head (77).
+        Assert.Equal(22, Created().Length);
+        Assert.Equal(new[] { "Brut", "LEDRoundExt", "New Game Object", "Pyramid", "MovingPanelRound", "MovingPanel", "Scan", "PanelZ", "LEDRectExt", "Panel", "Moving",
+            "Panel", "Cone", "LEDRound", "Ribalta", "Sphere", "LEDRect", "Cube", "PanelZ", "PanelZ", "1", "Cylinder" },
+            Created().Select(o => o.name.Replace("(Clone)", "")));
+        Assert.Equal(-67f, Created()[1].transform.position.x);
+    }
+
+    [Fact]
+    public void ObjectsArePlacedTurnedAndScaledAsThePacketSays()
+    {
+        Send(Create(0, 85, new[] { 10000, 20000, -30000 }, new short[] { 300, 900, 450 }, new[] { 20000, 10000, 5000 }, new byte[] { 255, 128, 0 }),
+            Create(1, 89, scale: new[] { 10000, 40000, 10000 }),
+            Create(2, 73));
+
+        Transform cube = Created()[0].transform;
+        Near(new Vector3(-1f, 2f, -3f), cube.position);
+        Near(Quaternion.Euler(-30f, -90f, -45f).eulerAngles, cube.rotation.eulerAngles);
+        Near(new Vector3(2f, 1f, 0.5f), cube.localScale);
+        Near(new Color(1f, 128 / 255f, 0f), cube.GetComponent<MeshRenderer>().materials[0].color);
+        // The cylinder is halved in height, and the scan turned half round.
+        Near(new Vector3(1f, 2f, 1f), Created()[1].transform.localScale);
+        Near(new Vector3(0f, 180f, 0f), Created()[2].transform.rotation.eulerAngles);
+    }
+
+    [Fact]
+    public void GroupMembersHangUnderTheEmptyParentThatTheCloseMovesIntoPlace()
+    {
+        Send(Create(0, 68, new[] { 50000, 50000, 50000 }), Create(1, 85, new[] { 10000, 0, 0 }), Create(2, 69, new[] { 0, 20000, 0 }), Create(3, 83));
+
+        GameObject group = Created()[0];
+        Transform cube = Part(group, "Cube(Clone)");
+        Near(new Vector3(0f, 2f, 0f), group.transform.position);
+        Near(new Vector3(-1f, 2f, 0f), cube.position);
+        Assert.Equal("Sphere(Clone)", Created()[1].name);
+    }
+
+    [Fact]
+    public void AccessoriesAttachToTheLastMultiLedAndMovingHead()
+    {
+        Send(Create(0, 76, parameters: new ushort[] { 2, 1 }), Create(1, 76, parameters: new ushort[] { 2, 1, 0, 0, 0, 0, 0, 2 }),
+            Create(2, 77), Create(3, 81, parameters: new ushort[] { 8 }));
+
+        Assert.Equal(2, Created().Length);
+        Assert.NotNull(Part(Created()[0], "Cube/Panel(Clone)"));
+        Transform ring = Part(Created()[1], "Body/Pan/Head/CylinderColor/Ring(Clone)");
+        Assert.Equal(17, ring.GetComponent<MeshFilter>().mesh.vertices.Length);
+    }
+
+    [Fact]
+    public void HdModelsArePlacedByTheirNumber()
+    {
+        Send(Create(0, 88, parameters: new ushort[] { 3 }), Create(1, 88), Create(2, 88, parameters: new ushort[] { 33 }));
+
+        Assert.Equal("3(Clone)", Assert.Single(Created()).name);
+    }
+}
