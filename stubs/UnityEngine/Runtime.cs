@@ -21,11 +21,11 @@ namespace UnityEngine
         public static bool runInBackground;
 
         /// <summary>
-        /// The folder that UNITY_PERSISTENT_DATA_PATH names, else ~/.config/unity3d/Ixdevia3D.
+        /// The folder that UNITY_PERSISTENT_DATA_PATH names, else ~/.config/unity3d/visualizer.
         /// </summary>
         public static string persistentDataPath =>
             Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") ??
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "Ixdevia3D");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "visualizer");
 
         // Quits after the current frame.
         public static void Quit() => Engine.quitRequested = true;
