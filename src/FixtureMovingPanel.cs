@@ -344,9 +344,9 @@ public class FixtureMovingPanel : ObjectMatrix
 
     public override void UpdateOpeningAngle()
     {
-        // Only per-pixel lights are updated; in single-light mode the list is empty and the shared
-        // light keeps its built-in angle.
+        // In single-light mode the list is empty and the shared light takes the angle.
         foreach (Light l in this.lights) l.spotAngle = (float)this.openingAngleValue / 10;
+        if (this.singleLight != null) this.singleLight.spotAngle = (float)this.openingAngleValue / 10;
     }
 
     #endregion

@@ -54,18 +54,19 @@ public class MatrixTests : SceneTest
     [Theory]
     [InlineData(72, "Body/Pan", "Body/Pan/Head/Tilt")]
     [InlineData(71, "Body/Pan", "Body/Pan/Head/Tilt")]
-    public void PanAndTiltTurnTheMovingPanels(byte model, string panPath, string tiltPath)
+    public void PanTiltAndOpeningReachTheMovingPanelsWithASharedLight(byte model, string panPath, string tiltPath)
     {
-        Send(Create(0, model, parameters: new ushort[] { 2, 1 }), Matrix(0, 0, new byte[6], pan: 900, tilt: 300));
+        Send(Create(0, model, parameters: new ushort[] { 2, 1, 0, 0, 250, 200, 100, 1 }), Matrix(0, 0, new byte[6], pan: 900, tilt: 300));
         Transform pan = Part(Created()[0], panPath);
         Transform tilt = Part(Created()[0], tiltPath);
         Quaternion pan1 = pan.localRotation;
         Quaternion tilt1 = tilt.localRotation;
 
         // A header-only packet (negative line) moves the head too.
-        Send(Matrix(0, -1, new byte[0], pan: 1200, tilt: 750));
+        Send(Matrix(0, -1, new byte[0], pan: 1200, tilt: 750, opening: 400));
         Assert.Equal(30, Angle(pan1, pan.localRotation));
         Assert.Equal(45, Angle(tilt1, tilt.localRotation));
+        Near(40f, Created()[0].GetComponentInChildren<Light>().spotAngle);
     }
 
     [Theory]
