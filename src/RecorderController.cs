@@ -25,8 +25,7 @@ public class RecorderController : MonoBehaviour
         m_cameraController = FindFirstObjectByType<CamerasController>();
         if (m_cameraController != null)
         {
-            // Navigation changes during an A/B run also retarget the recording camera, because
-            // this handler does not check m_isRunningCameraAB.
+            // Navigation changes during an A/B run leave the recording camera on the A/B camera.
             m_cameraController.OnCameraChangeNavigation += OnChangeNavigation;
         }
         else            
@@ -67,7 +66,7 @@ public class RecorderController : MonoBehaviour
 
     private void OnChangeNavigation(CameraBehaviour currentCameraSelected)
     {
-        if(m_recorderCamera != null)
+        if(m_recorderCamera != null && !m_isRunningCameraAB)
         {
             m_recorderCamera.Target = currentCameraSelected.transform;
         }

@@ -117,6 +117,8 @@ public class UiTests : SceneTest
         Transform recording = Find<TranformCopyPath>().transform;
         ab.Speed = 2f;
         stage.Command("ab");
+        // Choosing a navigation camera during the run leaves the recording camera on the A/B one.
+        stage.Command("camera 1");
         for (int i = 0; i < 5; i++)
         {
             Thread.Sleep(20);
