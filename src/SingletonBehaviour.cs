@@ -62,6 +62,7 @@ public abstract class SingletonBehaviour<T> : MonoBehaviour where T : MonoBehavi
     private void OnDestroy()
     {
         m_instance = null;
+        SceneManager.sceneLoaded -= SceneManager_sceneLoaded;
     }
 
     private void OnApplicationQuit()
