@@ -40,6 +40,10 @@ public class FixtureMovingPanelRound : ObjectMatrix
         rowCount = rows;
         useDetailedLights = detailedLights;
 
+        // Inversion flips the sign of each offset, mirroring the grid about its centre.
+        int direction = invertHorizontal ? -1 : 1;
+        int vDirection = invertVertical ? -1 : 1;
+
         float radiusWidth;
         float calculatedVariable;
 
@@ -82,11 +86,11 @@ public class FixtureMovingPanelRound : ObjectMatrix
                 panel.transform.Rotate(90, 0, 0);
                 
 
-                // X runs leftwards from the offset; Y starts 0.13 up so the grid sits on the head
-                // face.
+                // X runs leftwards from the offset (rightwards when inverted); Y starts 0.13 up so the
+                // grid sits on the head face.
                 panel.transform.localPosition = new Vector3(
-                    -((float)i * radiusWidth - calculatedVariable),
-                    0.13f - ((float)j * radiusWidth - calculatedVariable),
+                    -(((float)i * radiusWidth - calculatedVariable) * direction),
+                    0.13f - (((float)j * radiusWidth - calculatedVariable) * vDirection),
                     0.01f
                 );
 
@@ -106,7 +110,7 @@ public class FixtureMovingPanelRound : ObjectMatrix
                 {
                     GameObject tmp_light = new GameObject
                     {
-                        transform = { parent = centralParent.transform, localPosition = new Vector3(-((float)i * radiusWidth - calculatedVariable), 0.13f - ((float)j * radiusWidth - calculatedVariable), 0f) }
+                        transform = { parent = centralParent.transform, localPosition = new Vector3(-(((float)i * radiusWidth - calculatedVariable) * direction), 0.13f - (((float)j * radiusWidth - calculatedVariable) * vDirection), 0f) }
                     };
 
                     Light l_spot = tmp_light.AddComponent<Light>();

@@ -81,7 +81,8 @@ public class FixtureRibalta : ObjectMatrix
             tmp_spot.transform.Rotate(90, 0, 0);
 
             // Perform Local Start Position Modifications
-            parent.transform.localPosition = new Vector3(i * 0.15f - ((totalSize) * 0.075f - 0.075f), 0.01f, 0f);
+            // A horizontal inversion mirrors the bar, which has no vertical extent to flip.
+            parent.transform.localPosition = new Vector3((i * 0.15f - ((totalSize) * 0.075f - 0.075f)) * (invertHorizontal ? -1 : 1), 0.01f, 0f);
 
         }
 

@@ -63,6 +63,20 @@ public class CreateTests : SceneTest
     }
 
     [Fact]
+    public void InversionFlagsMirrorTheRoundPanelAndTheBar()
+    {
+        Send(Create(0, 71, parameters: new ushort[] { 3, 1 }), Create(1, 71, parameters: new ushort[] { 3, 1, 1, 1 }),
+            Create(2, 82, parameters: new ushort[] { 3, 1 }), Create(3, 82, parameters: new ushort[] { 3, 1, 1 }));
+
+        Transform[] first = Created().Select(o => o.GetComponentInChildren<MeshRenderer>().transform).ToArray();
+        // The round panel's first pixel mirrors about the grid's centre, x 0 and y 0.13; the bar's
+        // first LED goes to the other end.
+        Near(new Vector3(-first[0].localPosition.x, 0.26f - first[0].localPosition.y, 0.01f), first[1].localPosition);
+        Near(-0.15f, first[2].position.x);
+        Near(0.15f, first[3].position.x);
+    }
+
+    [Fact]
     public void HdModelsArePlacedByTheirNumber()
     {
         Send(Create(0, 88, parameters: new ushort[] { 3 }), Create(1, 88), Create(2, 88, parameters: new ushort[] { 33 }));
