@@ -153,6 +153,8 @@ public class GameManager : MonoBehaviour
         objectMatrixList.Clear();
         m_vg.fogLights.Clear();
         dummyObjects.Clear();
+        lastFixtureMultiLED = null;
+        lastFixtureMovingHead = null;
     }
 
     private void CreateObject()
@@ -212,7 +214,6 @@ public class GameManager : MonoBehaviour
                 break;
             case 68:
                 gobj = new GameObject();
-                this.dummyObjects.Push(gobj);
                 scale_x = 10000;
                 scale_y = 10000;
                 scale_z = 10000;
@@ -376,8 +377,13 @@ public class GameManager : MonoBehaviour
                 gobj.transform.Rotate(0f, 0f, ((float)-rotation_z) / 10);
             }
             
-            if(dummyObjects.Count>0) {
+            // What already hangs somewhere (an accessory on its fixture, a closed inner group) stays;
+            // a new group hangs under the enclosing one before it is opened.
+            if(dummyObjects.Count>0 && gobj.transform.parent == null) {
                 gobj.transform.parent=dummyObjects.Peek().transform;
+            }
+            if (modelId == 68) {
+                this.dummyObjects.Push(gobj);
             }
 
             if (setColorOpaque)

@@ -41,10 +41,12 @@ public class CreateTests : SceneTest
     [Fact]
     public void GroupMembersHangUnderTheEmptyParentThatTheCloseMovesIntoPlace()
     {
-        Send(Create(0, 68, new[] { 50000, 50000, 50000 }), Create(1, 85, new[] { 10000, 0, 0 }), Create(2, 69, new[] { 0, 20000, 0 }), Create(3, 83));
+        Send(Create(0, 68, new[] { 50000, 50000, 50000 }), Create(1, 68), Create(2, 85, new[] { 10000, 0, 0 }));
+        // The inner group hangs under the outer one from its opening.
+        GameObject group = Assert.Single(Created());
 
-        GameObject group = Created()[0];
-        Transform cube = Part(group, "Cube(Clone)");
+        Send(Create(3, 69), Create(4, 69, new[] { 0, 20000, 0 }), Create(5, 83));
+        Transform cube = Part(group, "New Game Object/Cube(Clone)");
         Near(new Vector3(0f, 2f, 0f), group.transform.position);
         Near(new Vector3(-1f, 2f, 0f), cube.position);
         Assert.Equal("Sphere(Clone)", Created()[1].name);
@@ -60,6 +62,10 @@ public class CreateTests : SceneTest
         Assert.NotNull(Part(Created()[0], "Cube/Panel(Clone)"));
         Transform ring = Part(Created()[1], "Body/Pan/Head/CylinderColor/Ring(Clone)");
         Assert.Equal(17, ring.GetComponent<MeshFilter>().mesh.vertices.Length);
+
+        // Inside a group the ring stays on its moving head.
+        Send(Create(4, 68), Create(5, 77), Create(6, 81, parameters: new ushort[] { 8 }), Create(7, 69));
+        Assert.NotNull(Part(Created()[2], "Moving(Clone)/Body/Pan/Head/CylinderColor/Ring(Clone)"));
     }
 
     [Fact]
