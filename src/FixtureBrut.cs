@@ -67,7 +67,7 @@ public class FixtureBrut : ObjectSimpleFadeOut
 
             // Uses openingAngle as it stands at construction; later changes arrive through
             // UpdateOpeningAngle.
-            light.spotAngle = (float)(openingAngle / 10f);
+            light.spotAngle = openingAngle / 10f;
             bm.intensityInside = 0.15f;
             bm.intensityOutside = 0.15f;
 
@@ -92,7 +92,7 @@ public class FixtureBrut : ObjectSimpleFadeOut
     {
         foreach (UnityEngine.Light l in lights)
         {
-            l.spotAngle = (float)(openingAngle / 10f);
+            l.spotAngle = openingAngle / 10f;
         }
     }
 

@@ -29,7 +29,7 @@ public class FixtureLEDRect : ObjectSimple
     public override void UpdateOpeningAngle()
     {
         // openingAngle is in tenths of a degree: 300 gives 30.
-        light.spotAngle = (float)(openingAngle / 10f);
+        light.spotAngle = openingAngle / 10f;
     }
 
     public override void UpdateColor1r()

@@ -179,10 +179,10 @@ public class FixtureLEDRectExt : ObjectComplex
     {
         // openingAngle is in tenths of a degree and the wash is 10 degrees wider: 250 gives spots
         // 25 and wash 35.
-        washLight.spotAngle = (float)(openingAngle / 10f + 10);
+        washLight.spotAngle = openingAngle / 10f + 10;
         foreach (UnityEngine.Light l in light)
         {
-            l.spotAngle = (float)(openingAngle / 10f);
+            l.spotAngle = openingAngle / 10f;
         }
     }
 

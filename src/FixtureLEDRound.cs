@@ -29,7 +29,7 @@ public class FixtureLEDRound : ObjectSimple
     public override void UpdateOpeningAngle()
     {
         // Tenths of a degree: 450 gives a 45 degree cone.
-        light.spotAngle = (float)(openingAngle / 10f);
+        light.spotAngle = openingAngle / 10f;
     }
 
     public override void UpdateColor1r()

@@ -29,32 +29,32 @@ public class FixtureScan : ObjectComplex
     public FixtureScan (GameObject prefab, VisualizerGlobals vg, byte distance, byte intensity) {
         visGlobals = vg;
         
-        pan =(Transform) prefab.GetComponentInChildren<Transform>().Find("Mirror");
-        head = (Transform) pan.GetComponentInChildren<Transform>().Find("DummyMirror");
-        prisma4 = (Transform) head.GetComponentInChildren<Transform>().Find("Prisma4").GetComponent<Transform>();
+        pan = prefab.GetComponentInChildren<Transform>().Find("Mirror");
+        head = pan.GetComponentInChildren<Transform>().Find("DummyMirror");
+        prisma4 = head.GetComponentInChildren<Transform>().Find("Prisma4").GetComponent<Transform>();
         
-        gobos.Add((Transform) head.GetComponentInChildren<Transform>().Find("Prisma1/Spot").GetComponent<Transform>());
-        gobos.Add((Transform) head.GetComponentInChildren<Transform>().Find("Prisma4/Spot1").GetComponent<Transform>());
-        gobos.Add((Transform) head.GetComponentInChildren<Transform>().Find("Prisma4/Spot2").GetComponent<Transform>());
-        gobos.Add((Transform) head.GetComponentInChildren<Transform>().Find("Prisma4/Spot3").GetComponent<Transform>());
-        gobos.Add((Transform) head.GetComponentInChildren<Transform>().Find("Prisma4/Spot4").GetComponent<Transform>());
+        gobos.Add(head.GetComponentInChildren<Transform>().Find("Prisma1/Spot").GetComponent<Transform>());
+        gobos.Add(head.GetComponentInChildren<Transform>().Find("Prisma4/Spot1").GetComponent<Transform>());
+        gobos.Add(head.GetComponentInChildren<Transform>().Find("Prisma4/Spot2").GetComponent<Transform>());
+        gobos.Add(head.GetComponentInChildren<Transform>().Find("Prisma4/Spot3").GetComponent<Transform>());
+        gobos.Add(head.GetComponentInChildren<Transform>().Find("Prisma4/Spot4").GetComponent<Transform>());
         
-        washLight=(Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Wash").GetComponent<Light>();
+        washLight = prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Wash").GetComponent<Light>();
         vg.StandarizeSpot(washLight, distance, intensity, false);
-        vlswash= (VolumetricLightBeam)washLight.GetComponentInChildren<VolumetricLightBeam>();
+        vlswash = washLight.GetComponentInChildren<VolumetricLightBeam>();
 
-        light.Add((Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma1/Spot").GetComponent<Light>());
-        light.Add((Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot1").GetComponent<Light>());
-        light.Add((Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot2").GetComponent<Light>());
-        light.Add((Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot3").GetComponent<Light>());
-        light.Add((Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot4").GetComponent<Light>());
+        light.Add(prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma1/Spot").GetComponent<Light>());
+        light.Add(prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot1").GetComponent<Light>());
+        light.Add(prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot2").GetComponent<Light>());
+        light.Add(prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot3").GetComponent<Light>());
+        light.Add(prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot4").GetComponent<Light>());
         
         
-        vls.Add((VolumetricLightBeam)((Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma1/Spot").GetComponent<Light>()).GetComponentInChildren<VolumetricLightBeam>());
-        vls.Add((VolumetricLightBeam)((Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot1").GetComponent<Light>()).GetComponentInChildren<VolumetricLightBeam>());
-        vls.Add((VolumetricLightBeam)((Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot2").GetComponent<Light>()).GetComponentInChildren<VolumetricLightBeam>());
-        vls.Add((VolumetricLightBeam)((Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot3").GetComponent<Light>()).GetComponentInChildren<VolumetricLightBeam>());
-        vls.Add((VolumetricLightBeam)((Light) prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot4").GetComponent<Light>()).GetComponentInChildren<VolumetricLightBeam>());
+        vls.Add(prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma1/Spot").GetComponent<Light>().GetComponentInChildren<VolumetricLightBeam>());
+        vls.Add(prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot1").GetComponent<Light>().GetComponentInChildren<VolumetricLightBeam>());
+        vls.Add(prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot2").GetComponent<Light>().GetComponentInChildren<VolumetricLightBeam>());
+        vls.Add(prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot3").GetComponent<Light>().GetComponentInChildren<VolumetricLightBeam>());
+        vls.Add(prefab.GetComponentInChildren<Transform>().Find("Mirror/DummyMirror/Prisma4/Spot4").GetComponent<Light>().GetComponentInChildren<VolumetricLightBeam>());
         
         int i = 0;
         foreach (Light l in light) {
