@@ -40,7 +40,7 @@ public class IxdeviaDataProcessor
         result = result + (this.array[counter] & 127) * 256;
         if ((this.array[counter++] & 128) == 128)
         {
-            result = -32768 + result;
+            result = short.MinValue + result;
         }
         return result;
     }
