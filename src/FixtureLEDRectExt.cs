@@ -111,22 +111,22 @@ public class FixtureLEDRectExt : ObjectComplex
         vls[2].enabled = multiple;
         vls[3].enabled = multiple;
         vls[4].enabled = multiple;
-        Color washColor = cylColor.material.color;
+        Color spotColor = cylColor.material.color;
         // wash splits the colour: spot lights get (255 - wash)/255 of it, the wash light wash/255.
         // E.g. wash 64 with red 1.0 gives spots about 0.75 and wash light about 0.25.
         float w = (255 - wash);
-        washColor.r = washColor.r * (w / 255f);
-        washColor.g = washColor.g * (w / 255f);
-        washColor.b = washColor.b * (w / 255f);
-        Color prismaColor = cylColor.material.color;
-        prismaColor.r = prismaColor.r * (wash / 255f);
-        prismaColor.g = prismaColor.g * (wash / 255f);
-        prismaColor.b = prismaColor.b * (wash / 255f);
+        spotColor.r = spotColor.r * (w / 255f);
+        spotColor.g = spotColor.g * (w / 255f);
+        spotColor.b = spotColor.b * (w / 255f);
+        Color washColor = cylColor.material.color;
+        washColor.r = washColor.r * (wash / 255f);
+        washColor.g = washColor.g * (wash / 255f);
+        washColor.b = washColor.b * (wash / 255f);
         foreach (Light l in light)
         {
-            l.color = washColor;
+            l.color = spotColor;
         }
-        washLight.color = prismaColor;
+        washLight.color = washColor;
     }
 
     public override void UpdateWash()
@@ -148,10 +148,10 @@ public class FixtureLEDRectExt : ObjectComplex
     {
         // Rotate is relative, so only the change since the last stored angle is applied, with the
         // sign inverted: last 30, new 45 rotates by -15.
-        float until = lastGoboRotate - goboRotateAngle;
+        float delta = lastGoboRotate - goboRotateAngle;
         foreach (Transform g in gobos)
         {
-            g.Rotate(0, 0, until);
+            g.Rotate(0, 0, delta);
         }
         lastGoboRotate = goboRotateAngle;
 

@@ -45,7 +45,7 @@ public class FixtureMovingPanelRound : ObjectMatrix
         int vDirection = invertVertical ? -1 : 1;
 
         float radiusWidth;
-        float calculatedVariable;
+        float gridOffset;
 
         // Pixel pitch and centring offset depend only on the row count; any count other than 5, 9
         // or 13 falls back to the smallest pitch.
@@ -53,19 +53,19 @@ public class FixtureMovingPanelRound : ObjectMatrix
         {
             case 5:
                 radiusWidth = 0.065f;
-                calculatedVariable = ledpanel.localScale.x / 4 - 0.12f;
+                gridOffset = ledpanel.localScale.x / 4 - 0.12f;
                 break;
             case 9:
                 radiusWidth = 0.040f;
-                calculatedVariable = ledpanel.localScale.x / 4 - 0.09f;
+                gridOffset = ledpanel.localScale.x / 4 - 0.09f;
                 break;
             case 13:
                 radiusWidth = 0.032f;
-                calculatedVariable = ledpanel.localScale.x / 4 - 0.05f;
+                gridOffset = ledpanel.localScale.x / 4 - 0.05f;
                 break;
             default:
                 radiusWidth = 0.025f;
-                calculatedVariable = ledpanel.localScale.x / 4 - 0.05f;
+                gridOffset = ledpanel.localScale.x / 4 - 0.05f;
                 break;
         }
 
@@ -89,8 +89,8 @@ public class FixtureMovingPanelRound : ObjectMatrix
                 // X runs leftwards from the offset (rightwards when inverted); Y starts 0.13 up so the
                 // grid sits on the head face.
                 panel.transform.localPosition = new Vector3(
-                    -(((float)i * radiusWidth - calculatedVariable) * direction),
-                    0.13f - (((float)j * radiusWidth - calculatedVariable) * vDirection),
+                    -(((float)i * radiusWidth - gridOffset) * direction),
+                    0.13f - (((float)j * radiusWidth - gridOffset) * vDirection),
                     0.01f
                 );
 
@@ -110,7 +110,7 @@ public class FixtureMovingPanelRound : ObjectMatrix
                 {
                     GameObject tmp_light = new GameObject
                     {
-                        transform = { parent = centralParent.transform, localPosition = new Vector3(-(((float)i * radiusWidth - calculatedVariable) * direction), 0.13f - (((float)j * radiusWidth - calculatedVariable) * vDirection), 0f) }
+                        transform = { parent = centralParent.transform, localPosition = new Vector3(-(((float)i * radiusWidth - gridOffset) * direction), 0.13f - (((float)j * radiusWidth - gridOffset) * vDirection), 0f) }
                     };
 
                     Light l_spot = tmp_light.AddComponent<Light>();

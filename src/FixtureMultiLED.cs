@@ -82,12 +82,12 @@ public class FixtureMultiLED : ObjectMatrix
 
         parentCube.transform.localScale = new Vector3(size * colCount, size * rowCount, 0.1f);
         
-        float multiplayerMP = 1f;
+        float pixelSizeMultiplier = 1f;
 
         if (roundPixels)
         {
             // Round pixels shrink to 90% so gaps appear between discs.
-            multiplayerMP = 0.9f;
+            pixelSizeMultiplier = 0.9f;
         }
 
         for (int j = 0; j < rowCount; j = j + 1)
@@ -137,17 +137,17 @@ public class FixtureMultiLED : ObjectMatrix
 
                 // Y scale of 0 flattens the primitive into a disc or tile before it is turned to
                 // face forward.
-                cube.transform.localScale = new Vector3(size * multiplayerMP, 0f, size * multiplayerMP);
+                cube.transform.localScale = new Vector3(size * pixelSizeMultiplier, 0f, size * pixelSizeMultiplier);
                 cube.transform.Rotate(90, 0, 0);
 
                 // Parenting after placement keeps the values set above as world values, converted
                 // by Unity into the prefab's frame.
                 cube.transform.parent = panel;
 
-                MeshRenderer customOne = cube.GetComponent<MeshRenderer>();
-                customOne.materials = vg.emiterMaterialArray;
+                MeshRenderer cubeRenderer = cube.GetComponent<MeshRenderer>();
+                cubeRenderer.materials = vg.emiterMaterialArray;
 
-                planes.Add(customOne);
+                planes.Add(cubeRenderer);
             }
         }
     }

@@ -75,19 +75,19 @@ public class FixtureScan : ObjectComplex
     
     public override void UpdatePanAngle ()
     {
-        float nmr = -(this.panAngle / 10f) - 180;
-        float rot = lastPanRotate - nmr;
+        float angle = -(this.panAngle / 10f) - 180;
+        float rot = lastPanRotate - angle;
         pan.Rotate (rot, 0f, 0f);
-        lastPanRotate = nmr;
+        lastPanRotate = angle;
     }
 
     public override void UpdateTiltAngle ()
     {
-        float nmr = this.tiltAngle / 10f  -180;
-        float rot = lastTiltRotate - nmr;
+        float angle = this.tiltAngle / 10f  -180;
+        float rot = lastTiltRotate - angle;
         head.Rotate(0f, 0f, rot);
         
-        lastTiltRotate = nmr;
+        lastTiltRotate = angle;
     }
 
     public override void UpdateColor1r ()
