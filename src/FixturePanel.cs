@@ -97,7 +97,7 @@ public class FixturePanel : ObjectMatrix
         if (xyList.Count > 0)
         {
 
-            int h, w, positionInDataArray;
+            int positionInDataArray;
 
             Transform panel = prefab.transform;
             // Mapped pixels are appended after any existing data, so repeated calls add to the
@@ -128,17 +128,13 @@ public class FixturePanel : ObjectMatrix
             foreach (XY xy in xyList)
             {
 
-                // xy.x is the column and xy.y the row, stored in h and w as they stand.
-                h = xy.x;
-                w = xy.y;
-
                 var panelCube = GameObject.CreatePrimitive(PrimitiveType.Cube);
 
                 // The panel's own local position is added because the cube is placed before it is
                 // parented.
                 panelCube.transform.localPosition = new Vector3(
-                    -((h * width - positionXStart) * hSign) + panel.localPosition.x,
-                    -((w * height - positionYStart) * vSign) + panel.localPosition.y,
+                    -((xy.x * width - positionXStart) * hSign) + panel.localPosition.x,
+                    -((xy.y * height - positionYStart) * vSign) + panel.localPosition.y,
                     panel.localPosition.z
                 );
                 

@@ -96,7 +96,7 @@ public class FixturePanelZ : ObjectMatrix
         if (xyList.Count > 0)
         {
 
-            int h, w, positionInDataArray;
+            int positionInDataArray;
 
             Transform panel = prefab.transform;
             // New bytes go after existing ones, so mapped pixels keep their order of addition.
@@ -126,15 +126,12 @@ public class FixturePanelZ : ObjectMatrix
             foreach (XY xy in xyList)
             {
 
-                h = xy.x;
-                w = xy.y;
-
                 var cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
 
                 // The panel offset is added because the cube is still unparented when placed.
                 cube.transform.localPosition = new Vector3(
-                    -((h * width - positionXStart) * hSign) + panel.localPosition.x,
-                    -((w * height - positionYStart) * vSign) + panel.localPosition.y,
+                    -((xy.x * width - positionXStart) * hSign) + panel.localPosition.x,
+                    -((xy.y * height - positionYStart) * vSign) + panel.localPosition.y,
                     panel.localPosition.z
                 );
 
