@@ -141,8 +141,7 @@ public class GameManager : MonoBehaviour
     }
 
     private void DeleteAll() {
-        GameObject[] a = FindObjectsByType<GameObject>(FindObjectsSortMode.None);
-        foreach (var go in a) {
+        foreach (var go in FindObjectsByType<GameObject>(FindObjectsSortMode.None)) {
             if (go.tag=="Ixdevia") {
                 Destroy(go);
             }
